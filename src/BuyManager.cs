@@ -1,5 +1,4 @@
 using UnityEngine;
-using em;
 using Soomla;
 using Soomla.Store;
 using System.Collections.Generic;

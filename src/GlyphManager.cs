@@ -427,7 +427,7 @@ public class GlyphManager : MonoBehaviour
 		int isFiendBonus = 1;
 
 		// Wave above 6 is the condition checked here; the menu text calls this "Rank 3".
-		if (IsGlyphActive(Glyph.ComboFiend) && StartupSetup.Instance.wave > 6)
+		if (IsGlyphActive(Glyph.ComboFiend) && (int)StartupSetup.Instance.wave > 6)
 		{
 			isFiendBonus = 2;
 		}

@@ -120,7 +120,7 @@ public class NavigationButtons : MonoBehaviour
         }
         // The rightmost reachable lane is capped by the wave number: at wave 3 the maximum lane is
         // 2, so moving right from the starting lane is blocked until wave 4.
-        if (curLineNumber < playerXLocs.Length - 1 && curLineNumber < StartupSetup.Instance.wave - 1)
+        if (curLineNumber < playerXLocs.Length - 1 && curLineNumber < (int)StartupSetup.Instance.wave - 1)
         {
             SoundManager.Instance.PlayLeftRight();
             curLineNumber++;
