@@ -230,7 +230,7 @@ public class StartupSetup : MonoBehaviour
         {
             // Coming from the menu the screen is not reset, so the lines are pushed ahead of the
             // current screen height, plus 2 units, so they do not land behind the player. This
-            // adds to the field each time it runs, so repeated menu starts keep moving it up.
+            // adds to the field each time it runs; GUIManager puts it back when the run ends.
             startingPointOfObstacleLines += (screen.position.y + 2);
         }
 		lastObstacleLine = 0f;
