@@ -73,7 +73,7 @@ public class ObstacleBehaviour : MonoBehaviour
 
 	bool lastInvulObstaclePassed = false;
 
-	bool isDashable = false;
+	bool isDashable = true;
 
 	public LayerMask layerMaskForDeathWall;
 
@@ -401,7 +401,7 @@ public class ObstacleBehaviour : MonoBehaviour
 		if (isComboMasterUnlocked && StartupSetup.Instance.IsPlaying())
 			comboMasterImg.color = OnlyEditAlpha (comboMasterImg.color, 255f);
 		
-		if (GlyphManager.Instance.activeGlyph != GlyphManager.Glyphs.None && StartupSetup.Instance.IsPlaying()) {
+		if (GlyphManager.Instance.activeGlyph != GlyphManager.Glyph.None && StartupSetup.Instance.IsPlaying()) {
 			glyphImage = GlyphManager.Instance.GetGlyphImage (glyphImage);
 			glyphImage.color = OnlyEditAlpha (glyphImage.color, 255f);
 		}
@@ -1562,7 +1562,7 @@ public class ObstacleBehaviour : MonoBehaviour
 		case "controls_tocorrectobstacle":
 			// If the player is already lined up with the correct obstacle, the navigation step is
 			// skipped and practice starts.
-			if (curRoadIndex + 1 != correctObstacleIndex) {
+			if (curRoadIndex != correctObstacleIndex) {
 				textsInWindow [0].text = TextLang ("navigation", "navigasyon");
 				textsInWindow [1].text = TextLang ("Move to the correct obstacle line using left and right controls.", "Sağ ve sol kontrollerini kullanarak doğru engel hizasına gidin.");
 				ShowCorrectObstacle (true);
