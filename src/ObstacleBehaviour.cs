@@ -97,7 +97,7 @@ public class ObstacleBehaviour : MonoBehaviour
 
 	int comboMasterCount;
 	bool controlsPracticeInfo = true;
-	Color toBeLerped = new Color(0.34f, 85f, 0.35f, 1f);
+	Color toBeLerped = new Color(0.34f, 0.85f, 0.35f, 1f);
 
 	float shamrockRedemption = 0.0f;
 	bool isComboMasterUnlocked = false;
