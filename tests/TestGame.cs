@@ -54,6 +54,25 @@ static class TestGame
         return Output.ToString().Substring(before);
     }
 
+    /// <summary>
+    /// What the scripts and stand-ins print while the action runs.
+    /// </summary>
+    public static string ConsoleOf(Action action)
+    {
+        TextWriter console = Console.Out;
+        var captured = new StringWriter();
+        Console.SetOut(captured);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return captured.ToString();
+    }
+
     public static StartupSetup Setup => StartupSetup.Instance;
     public static GUIManager Gui => GUIManager.Instance;
     public static ObstacleBehaviour Player => Setup.player.GetComponent<ObstacleBehaviour>();
@@ -81,6 +100,8 @@ static class TestGame
         return Enumerable.Range(0, 9).Select(i => line.transform.GetChild(i).GetComponent<SpriteRenderer>().color).ToArray();
     }
 
+    public static bool SameHue(Color a, Color b) => a == new Color(b.r, b.g, b.b, a.a);
+
     public static int Lane => Field<int>(Setup.navButtonsScript, "curLineNumber");
 
     /// <summary>
@@ -107,10 +128,11 @@ static class TestGame
         GameObject line = NextLine();
         Color[] colors = LineColors(line);
         int wave = (int)Setup.wave;
-        int lane = Enumerable.Range(0, wave).First(i => (colors[i] == PlayerColor) != wrongColour);
+        // Dare devil and seek-and-destroy fade obstacles, so only the hue is compared.
+        int lane = Player.isInvulActive ? Lane : Enumerable.Range(0, wave).First(i => SameHue(colors[i], PlayerColor) != wrongColour);
         SteerTo(lane);
-        float distance = line.transform.position.y - Setup.player.transform.position.y;
-        if (dash)
+        // A death wall is passed only with a dash.
+        if (dash || (line.GetComponent<DebuffControl>().deathWall && !wrongColour))
         {
             // Waits until the line is close, so the dash is still on when the player reaches it.
             while (line.transform.position.y - Setup.player.transform.position.y > 1.2f && Setup.curWaveSpeed > 0)
@@ -119,7 +141,7 @@ static class TestGame
             }
             Do("tap NavigationButtons.Dash");
         }
-        for (int i = 0; i < 600 && line.transform.position.y > Setup.player.transform.position.y - 0.5f; i++)
+        for (int i = 0; i < 600 && !Player.isDead && line.transform.position.y > Setup.player.transform.position.y - 0.5f; i++)
         {
             Do("step");
         }
