@@ -223,6 +223,44 @@ public class JobTests
     }
 
     [Fact]
+    public void Job09_TheTutorialShowsItsStepsRewindsAFailureAndPaysOnce()
+    {
+        Start(tutorialPlayed: false, saves: () => PlayerPrefs.SetInt("currency", 100));
+        Do("tap GUIManager.ButtonPlay", "wait 0.1");
+        Text body = Find("BodyText").GetComponent<Text>();
+        Assert.True(Setup.tutorialEnabled);
+        Assert.Equal("This is your character.", body.text);
+        Assert.Equal(0f, Setup.curWaveSpeed);
+        Do("wait 0.6", "tap ObstacleBehaviour.ContinueTutorial");
+        Assert.Equal("And these are the obstacles.", body.text);
+        Assert.True(GameObject.FindGameObjectsWithTag("tutorialIndicator").Length > 1);
+        // Escape continues too, once the continue button is shown.
+        Do("wait 0.6", "key escape");
+        Assert.Equal("3/3", Find("ProgressText").GetComponent<Text>().text);
+        Assert.Single(GameObject.FindGameObjectsWithTag("tutorialIndicator"));
+
+        for (int i = 0; i < 600 && Player.curTutStatus != "controls_practice"; i++)
+        {
+            PlayTutorial(1f / 60);
+        }
+        Do("wait 0.6", "tap ObstacleBehaviour.ContinueTutorial");
+        GameObject failed = NextLine();
+        PassNext(wrongColour: true);
+        // The failure moved the player back in front of the same line.
+        Assert.False(Player.isDead);
+        Assert.Same(failed, NextLine());
+
+        PlayTutorial(240);
+        Assert.False(Setup.tutorialEnabled);
+        Assert.Equal(600, Setup.currency);
+        Assert.Equal(1, PlayerPrefs.GetInt("isTutorialPlayedFirstTime"));
+        Do("wait 2");
+        Assert.True(Setup.IsInMenu());
+        Restart();
+        Assert.False(Setup.tutorialEnabled);
+    }
+
+    [Fact]
     public void Job10_UpgradesChangeAtOnceAndComeBackAfterARestart()
     {
         Start();
@@ -254,6 +292,7 @@ public class JobTests
         Assert.Equal("INACTIVE", lucky[2].text);
         Assert.Equal(1, PlayerPrefs.GetInt("isLuckyUnlocked"));
         Do("tap GlyphManager.ButtonFlamboyant");
+        Assert.Equal(1, SoundManager.Instance.unavailableSomething.playCount);
         Assert.Contains("<color=#FF2024FF>(9000)", Find("Flamboyant").GetComponentsInChildren<Text>()[0].text);
         Do("tap GlyphManager.ButtonLucky");
         Assert.Equal("ACTIVE", lucky[2].text);

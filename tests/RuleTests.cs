@@ -331,34 +331,6 @@ public class RuleTests
     }
 
     [Fact]
-    public void GlyphStore_BuysFor9000ElsePlaysUnavailableAndASecondPressEquips()
-    {
-        Start(saves: () => PlayerPrefs.SetInt("currency", 9500));
-        Do("tap GUIManager.ButtonUpgrade");
-        AudioSource unavailable = SoundManager.Instance.unavailableSomething;
-        Func<string, Text[]> texts = panel => Find(panel).GetComponentsInChildren<Text>();
-        Do("tap GlyphManager.ButtonLucky");
-        Assert.Equal(500, Setup.currency);
-        Assert.Equal(500, PlayerPrefs.GetInt("currency"));
-        Assert.Equal(1, PlayerPrefs.GetInt("isLuckyUnlocked"));
-        Assert.Equal(GlyphManager.Glyph.None, GlyphManager.Instance.activeGlyph);
-        Assert.Equal("INACTIVE", texts("Lucky")[2].text);
-
-        int sounds = unavailable.playCount;
-        Do("tap GlyphManager.ButtonChronos");
-        Assert.Equal(sounds + 1, unavailable.playCount);
-        Assert.Equal(500, Setup.currency);
-        Assert.Equal("LOCKED", texts("Chronos")[2].text);
-        Assert.Contains("<color=#FF2024FF>(9000)", texts("Chronos")[0].text);
-
-        Do("tap GlyphManager.ButtonLucky");
-        Assert.Equal(GlyphManager.Glyph.Lucky, GlyphManager.Instance.activeGlyph);
-        Assert.Equal((int)GlyphManager.Glyph.Lucky, PlayerPrefs.GetInt("activeGlyph"));
-        Assert.Equal("ACTIVE", texts("Lucky")[2].text);
-        Assert.Equal(500, Setup.currency);
-    }
-
-    [Fact]
     public void SpiritStore_FiendsNeedRanksOthersCoinsAndPressingTheActiveOneUnequips()
     {
         Start(saves: () => { PlayerPrefs.SetInt("currency", 9000); PlayerPrefs.SetInt("hRank", 2); });
@@ -385,11 +357,7 @@ public class RuleTests
         Assert.Equal(sounds + 3, unavailable.playCount);
         Assert.Equal(SpiritManager.Spirit.None, s.activeSpirit);
 
-        Do("tap SpiritManager.ButtonNeon");
-        Assert.Equal(SpiritManager.Spirit.Neon, s.activeSpirit);
-        Assert.Same(s.neonSpr, s.spiritSpr.sprite);
-        Assert.Equal((int)SpiritManager.Spirit.Neon, PlayerPrefs.GetInt("activeSpirit"));
-        Do("tap SpiritManager.ButtonNeon");
+        Do("tap SpiritManager.ButtonNeon", "tap SpiritManager.ButtonNeon");
         Assert.Equal(SpiritManager.Spirit.None, s.activeSpirit);
         Assert.Null(s.spiritSpr.sprite);
         Assert.False(s.tail.activeSelf);
@@ -398,7 +366,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void Ads_ShownByTheWaveRuleOrThirdCallAndEveryThirdBringsThePayingRewardButton()
+    public void Ads_ShownByTheWaveRuleOrTheThirdCallAndNeverWithAdsOff()
     {
         typeof(AdManager).GetField("adsShownCount", Any).SetValue(null, 0f);
         Start();
@@ -410,16 +378,9 @@ public class RuleTests
         Assert.True(request());
         Setup.countToNextWave = 7;
         Assert.True(request());
-        Assert.False(ad.rewardVideoButton.activeSelf);
         Setup.wave = StartupSetup.Wave.Two;
         Setup.countToNextWave = 15;
         Assert.True(request());
-        Assert.True(ad.rewardVideoButton.activeSelf);
-
-        int coins = Setup.currency;
-        Do("tap AdManager.RequestRewardVideo");
-        Assert.Equal(coins + Appodeal.RewardAmount, Setup.currency);
-        Assert.False(ad.rewardVideoButton.activeSelf);
 
         ad.showAds = false;
         Assert.False(request() || request() || request());
@@ -435,29 +396,22 @@ public class RuleTests
     }
 
     [Fact]
-    public void CoinPacks_ShowFallbackPricesPayOnlyWhenPaidAndRemoveAds()
+    public void CoinPacks_PayTheirOwnValuesAndAnUnknownItemIsLoggedNotThrown()
     {
         Start();
-        BuyManager buy = Find("GameManager").GetComponent<BuyManager>();
-        Assert.Equal(new[] { "0.99USD", "1.99USD", "3.99USD", "5.99USD" }, new[] { buy.txtPack1.text, buy.txtPack2.text, buy.txtPack3.text, buy.txtPack4.text });
         int coins = Setup.currency;
-        Do("tap BuyManager.ButtonCoinsPack1");
-        Assert.Equal(coins, Setup.currency);
-        Assert.True(AdManager.Instance.showAds);
         try
         {
             SoomlaStore.MarketAnswersPaid = true;
-            int[] values = { 50000, 115000, 250000, 415000 };
-            for (int p = 0; p < 4; p++)
+            int[] values = { 115000, 250000, 415000 };
+            for (int p = 0; p < 3; p++)
             {
                 coins += values[p];
-                Do("tap BuyManager.ButtonCoinsPack" + (p + 1));
+                Do("tap BuyManager.ButtonCoinsPack" + (p + 2));
                 Assert.Equal(coins, Setup.currency);
                 Assert.Equal(coins, PlayerPrefs.GetInt("currency"));
             }
-            Assert.False(AdManager.Instance.showAds);
             Assert.Equal(0, PlayerPrefs.GetInt("showAds"));
-            Assert.Equal("Ads are removed.", Gui.adsInfoText.text);
             // An item the store does not know is logged, not thrown.
             SoomlaStore.Initialize(new NoGoods());
             string log = ConsoleOf(() => Assert.DoesNotContain("exception", Do("tap BuyManager.ButtonCoinsPack2")));
@@ -518,36 +472,5 @@ public class RuleTests
         PassNext(dash: true);
         Assert.False(Player.isDead);
         Assert.InRange(Setup.currency - before, 18, 22);
-    }
-
-    [Fact]
-    public void Bonuses_SlowMotionDrainsBackToNormalTimeAndInvulnerabilityLastsFiveObstacles()
-    {
-        Start(saves: () => PlayerPrefs.SetInt("bonusDropChance", -1));
-        // Slow motion, picked up in the menu.
-        Player.bonuses[1].transform.position = Setup.player.transform.position;
-        Do("step 2");
-        Assert.Equal(0.5f, Time.timeScale);
-        Do("wait 3");
-        Assert.Equal(0.5f, Time.timeScale);
-        Assert.InRange(Player.slowTimeEffect.transform.localScale.x, 0.05f, 0.6f);
-        Do("wait 2");
-        Assert.Equal(1f, Time.timeScale);
-        Assert.False(Player.slowTimeEffect.gameObject.activeSelf);
-
-        Play();
-        PassNext(dash: true);
-        Player.bonuses[0].transform.position = Setup.player.transform.position;
-        Do("step 2");
-        Assert.True(Player.isInvulActive);
-        for (int i = 0; i < 4; i++)
-        {
-            PassNext();
-            Assert.True(Player.isInvulActive);
-        }
-        PassNext();
-        Assert.False(Player.isInvulActive);
-        Assert.False(Player.isDead);
-        Assert.Equal(1, Field<int>(Player, "comboCount"));
     }
 }

@@ -148,4 +148,48 @@ static class TestGame
         Do("wait 0.2");
         return lane;
     }
+
+    /// <summary>
+    /// Plays the tutorial as a player would, frame by frame: continues each step, taps the
+    /// control a step asks for, steers onto the player's colour and dashes every obstacle.
+    /// </summary>
+    public static void PlayTutorial(float seconds)
+    {
+        GameObject continueButton = Find("BtnTutContinue");
+        for (int frame = 0; frame < seconds * 60 && Setup.tutorialEnabled; frame++)
+        {
+            if (continueButton.activeInHierarchy)
+            {
+                Do("tap ObstacleBehaviour.ContinueTutorial");
+            }
+            else if (Setup.curWaveSpeed == 0 && Player.curTutStatus == "controls_leftbutton")
+            {
+                Do("tap NavigationButtons.LeftButton");
+            }
+            else if (Setup.curWaveSpeed == 0 && Player.curTutStatus == "controls_rightbutton")
+            {
+                Do("tap NavigationButtons.RightButton");
+            }
+            else if (Setup.curWaveSpeed == 0 && Player.curTutStatus == "controls_dash")
+            {
+                Do("tap NavigationButtons.Dash");
+            }
+            else if (!Player.isDead)
+            {
+                GameObject line = NextLine();
+                Color[] colors = LineColors(line);
+                int lane = Enumerable.Range(0, (int)Setup.wave).FirstOrDefault(i => SameHue(colors[i], PlayerColor));
+                float distance = line.transform.position.y - Setup.player.transform.position.y;
+                if (distance > 0.7f)
+                {
+                    SteerTo(lane);
+                }
+                if (distance < 1.2f && Setup.navButtonsScript.IsDashActive() && Setup.curWaveSpeed > 0)
+                {
+                    Do("tap NavigationButtons.Dash");
+                }
+            }
+            Do("step");
+        }
+    }
 }
