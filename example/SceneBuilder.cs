@@ -1,4 +1,4 @@
-// Builds the game's scene in code, as /work/shared/SCENE.md describes it: the scrolling Screen with
+// Builds the game's scene in code, as shared/SCENE.md describes it: the scrolling Screen with
 // its camera and forwarders, the player and its nine roads, the obstacle lines, death-wall diamonds,
 // bonuses, coins, background, managers and the Canvas UI, with every public field wired.
 // It only creates objects; it does not step frames or touch PlayerPrefs.

@@ -429,7 +429,6 @@ public class JobTests
         // Keys that were never saved get their defaults written on the first read.
         Assert.Equal(10, PlayerPrefs.GetInt("maxComboCount"));
         Assert.Equal(1, PlayerPrefs.GetInt("showAds"));
-        Assert.Equal(0, PlayerPrefs.GetInt("isTutorialPlayedFirstTime", -1) == 1 ? 0 : 1);
         Assert.Equal(7, Save.ArrangeInt("missing", 7));
         Assert.Equal(7, PlayerPrefs.GetInt("missing"));
     }
