@@ -62,7 +62,6 @@ namespace UnityEngine
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.clear; }
 
@@ -85,7 +84,6 @@ namespace UnityEngine
     {
         public int playCount;
         public float pitch { get; set; } = 1f;
-        public AudioClip clip { get; set; }
 
         public void Play() { playCount++; }
     }

@@ -9,7 +9,7 @@
 //   4. Coroutines: resume those waiting on null (a later frame), WaitForSeconds (scaled Time.time
 //      reached), a finished Coroutine or nested IEnumerator.
 //   5. End of frame: resume those waiting on WaitForEndOfFrame (once per frame).
-//   6. Time.time += deltaTime, frameCount++, held keys are released.
+//   6. Time.time += deltaTime, held keys are released.
 // Script exceptions are printed (message + first stack lines) and the loop goes on; a coroutine
 // that throws ends. A coroutine ends when its object leaves the active hierarchy or is destroyed.
 using System;
@@ -53,7 +53,7 @@ namespace UnityEngine
             Physics2D.ResetTriggers();
             Input.heldKeys.Clear();
             Application.isQuitRequested = false;
-            Time.timeD = 0; Time.fixedTimeD = 0; Time.timeScale = 1f; Time.frameCount = 0;
+            Time.timeD = 0; Time.timeScale = 1f;
             Time.deltaTime = (float)FrameSeconds;
             fixedAccumulator = 0;
             Frame = 0;
@@ -75,7 +75,6 @@ namespace UnityEngine
         {
             Compact();
             double frameDt = FrameSeconds * Time.timeScale;
-            Time.unscaledDeltaTime = (float)FrameSeconds;
             Time.deltaTime = (float)frameDt;
             Wake();
 
@@ -86,7 +85,6 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime;
                 RunScripts(true);
                 Physics2D.StepTriggers();
-                Time.fixedTimeD += Time.fixedDeltaTime;
             }
             Time.deltaTime = (float)frameDt;
 
@@ -95,7 +93,6 @@ namespace UnityEngine
             ResumeCoroutines(true);
 
             Time.timeD += frameDt;
-            Time.frameCount++;
             Frame++;
             Input.heldKeys.Clear();
         }

@@ -28,13 +28,10 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; } = 1f / 60f;
-        public static float unscaledDeltaTime { get; internal set; } = 1f / 60f;
         public static float fixedDeltaTime { get; internal set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; internal set; }
-        internal static double timeD, fixedTimeD;
+        internal static double timeD;
         public static float time { get { return (float)timeD; } }
-        public static float fixedTime { get { return (float)fixedTimeD; } }
     }
 
     public static class Random
@@ -123,7 +120,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
