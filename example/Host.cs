@@ -28,11 +28,15 @@ public static class Host
         "  help                         this list\n" +
         "  quit                         end the program";
 
-    /// <summary>Clears the engine and builds a fresh scene. PlayerPrefs path and random seed are the caller's.</summary>
+    /// <summary>
+    /// Clears the engine, builds a fresh scene and runs its first frame, so the scripts' Awake and
+    /// Start have run before anything is seen, as in the engine. PlayerPrefs path and random seed are the caller's.
+    /// </summary>
     public static void Start()
     {
         Engine.Reset();
         SceneBuilder.Build();
+        Engine.Step();
     }
 
     /// <summary>Runs one command line; returns false when the program should end.</summary>

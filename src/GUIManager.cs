@@ -87,6 +87,8 @@ public class GUIManager : MonoBehaviour {
 		}
 		SoundManager.Instance.PlayBtnPlay();
 		mainMenu.SetActive(false);
+		// A menu pass may still be closing a line; it must not close the run's line after the reset.
+		obsBehScript.StopAllCoroutines();
 		// Playing must be set before the reset, so the lines take the play colours and not the menu's.
 		StartupSetup.Instance.currentGameState = StartupSetup.GameState.Playing;
 		StartupSetup.Instance.ResetTheGame(true);

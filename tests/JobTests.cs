@@ -317,7 +317,6 @@ public class JobTests
         Assert.Same(spirits.neonSpr, spirits.spiritSpr.sprite);
         Assert.Equal("ACTIVE", Find("SpiritNeon").GetComponentsInChildren<Text>()[2].text);
         Restart();
-        Do("step");
         Assert.Equal(SpiritManager.Spirit.Neon, SpiritManager.Instance.activeSpirit);
         Assert.Same(SpiritManager.Instance.neonSpr, SpiritManager.Instance.spiritSpr.sprite);
         Assert.False(Find("SpiritMenu").activeSelf);
@@ -365,7 +364,6 @@ public class JobTests
     public void Job15_SignInAchievementsAndLeaderboard()
     {
         Start();
-        Do("step");
         Assert.Equal("Signed in", Find("BtnGPGText").GetComponent<Text>().text);
         Do("tap GUIManager.ButtonPlay", "wait 0.1");
         PassNext();

@@ -447,6 +447,22 @@ public class RuleTests
     }
 
     [Fact]
+    public void PlayDuringAMenuPass_LeavesEveryLineOpenAndTheFirstPassCounts()
+    {
+        Start(seed: 5);
+        Func<IEnumerable<Transform>> obstacles = () => Setup.obstacleLines.SelectMany(l => Enumerable.Range(0, 9).Select(i => l.transform.GetChild(i)));
+        // The menu player's pass has begun closing a line.
+        for (int i = 0; i < 600 && obstacles().All(o => o.GetComponent<BoxCollider2D>().enabled); i++)
+        {
+            Do("step");
+        }
+        Do("tap GUIManager.ButtonPlay", "wait 0.3");
+        Assert.All(obstacles(), o => Assert.True(o.GetComponent<BoxCollider2D>().enabled && !o.GetComponent<Animator>().GetBool("isActive")));
+        PassNext();
+        Assert.Equal(10, Setup.score);
+    }
+
+    [Fact]
     public void Pass_ScoresTenPlusComboAndDashPassesRaiseTheClampedComboAndPayCoins()
     {
         Start(saves: () => { PlayerPrefs.SetInt("maxComboCount", 2); PlayerPrefs.SetInt("bonusDropChance", -1); });

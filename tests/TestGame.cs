@@ -41,7 +41,6 @@ static class TestGame
         UnityEngine.Random.InitState(seed);
         Output = new StringWriter();
         Host.Start();
-        Do("step");
     }
 
     public static string Do(params string[] commands)

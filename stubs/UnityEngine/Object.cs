@@ -295,6 +295,8 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
 
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+
 
         public static void print(object message) { Debug.Log(message); }
     }
