@@ -55,9 +55,8 @@ public class AdManager : MonoBehaviour, IInterstitialAdListener, IRewardedVideoA
 
     public void onInterstitialShown()
     {
-        // adsShownCount is only reset here or in onVideoShown, when it is exactly 3. It counts
-        // requests, not ads actually shown, so a skipped show can push it past 3, and then the
-        // reward button never appears again.
+        // Every third shown ad, interstitial or video, brings the reward button.
+        adsShownCount++;
         if (adsShownCount == 3)
         {
             adsShownCount = 0;
@@ -88,6 +87,7 @@ public class AdManager : MonoBehaviour, IInterstitialAdListener, IRewardedVideoA
     }
     public void onVideoShown()
     {
+        adsShownCount++;
         if (adsShownCount == 3)
         {
             adsShownCount = 0;
@@ -119,7 +119,6 @@ public class AdManager : MonoBehaviour, IInterstitialAdListener, IRewardedVideoA
 
         if (allowed && showAds)
         {
-            adsShownCount++;
             adsNotShownCount = 0;
             int chance = Random.Range(1, 101);
             // An 80 in 100 roll picks an interstitial, and a video is never picked twice in a row.

@@ -27,6 +27,11 @@ public class BuyManager : MonoBehaviour {
 
 	}
 
+	void OnDestroy(){
+		StoreEvents.OnMarketPurchase -= onMarketPurchase;
+		StoreEvents.OnMarketItemsRefreshFinished -= onMarketItemsRefreshFinished;
+	}
+
 	void Update(){
 
     }

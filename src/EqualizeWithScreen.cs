@@ -42,7 +42,7 @@ public class EqualizeWithScreen : MonoBehaviour {
 
 	public void TutorialDeath(){
 
-		foreach(Transform child in children){
+		foreach(Transform child in myTransform){
 
 			child.position = new Vector3 (child.position.x, child.position.y - 5f, 0f);
 

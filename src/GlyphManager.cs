@@ -404,8 +404,8 @@ public class GlyphManager : MonoBehaviour
 		if (IsGlyphActive(Glyph.Lucky))
 		{
 			// Random.Range with int arguments excludes the upper bound, so the roll is 1–100.
-			// Because the test is "<", a chance of 25 passes on 1–24, which is 24 out of 100.
-			if (Random.Range(1, 101) < luckyChance)
+			// A chance of 25 passes on 1–25, which is 25 out of 100.
+			if (Random.Range(1, 101) <= luckyChance)
 			{
 				isLucky = true;
 			}
@@ -456,8 +456,8 @@ public class GlyphManager : MonoBehaviour
 
 		if (IsGlyphActive(Glyph.Chronos))
 		{
-			// Same exclusive range as LuckyRoll: a chance of 10 passes on 1–9.
-			if (UnityEngine.Random.Range(1, 101) < chronosChance)
+			// Same exclusive range as LuckyRoll: a chance of 10 passes on 1–10.
+			if (UnityEngine.Random.Range(1, 101) <= chronosChance)
 			{
 				toSettle = true;
 			}
@@ -487,9 +487,9 @@ public class GlyphManager : MonoBehaviour
 
 	public void ResetFortunaBonus()
 	{
-		// Resets to zero, not to the base value, so the first call after this returns 0 and the
-		// values then climb 0.5 at a time up to 2.5.
-		fortunaBonus = 0f;
+		// Back to the base value used at startup, so the first call after this returns 0.5 and
+		// the values then climb 0.5 at a time up to 2.5.
+		fortunaBonus = baseFortunaBonus;
 	}
 
 	bool IsGlyphActive(Glyph _glyph)

@@ -18,7 +18,7 @@ public class NavigationButtons : MonoBehaviour
     Vector3 destPos;
     int curLineNumber;
     float[] playerXLocs = new float[9];
-    int screenWidth = Screen.width;
+    int screenWidth;
     bool increaseSpeed = false;
     float maxSpeed = 0.3f;
     public float firstDashPos = 0f;
@@ -32,6 +32,7 @@ public class NavigationButtons : MonoBehaviour
     void Start()
     {
         playerTransform = player.transform;
+        screenWidth = Screen.width;
         // This shares the StartupSetup array by reference and then overwrites it with the road x
         // positions. The length comes from that array, and roads must contain at least as many
         // elements.

@@ -1910,7 +1910,7 @@ public class ObstacleBehaviour : MonoBehaviour
 				// Snapshots each obstacle's current colour, so that Update can fade the
 				// dash-whitened obstacles back to it.
 				for (int i = 0; i < passedObstacleSprs.Length; i++) {
-					passedObstacleSprs [i] = obstacles [i].GetComponentInChildren<SpriteRenderer> ();
+					passedObstacleSprs [i] = obstacles [i + 1].GetComponentInChildren<SpriteRenderer> ();
 					passedOldColors [i] = passedObstacleSprs [i].color;
 				}
 			}

@@ -671,9 +671,8 @@ public class StartupSetup : MonoBehaviour
         // a random item to swap into that spot.
         for (int i = 0; i < n; i++)
         {
-            // Fisher–Yates shuffle: r lies in [i, n-1]. Random.value can return 1.0, which would
-            // make r equal n and go out of range.
-            int r = i + (int)(UnityEngine.Random.value * (n - i));
+            // Fisher–Yates shuffle: r lies in [i, n-1].
+            int r = UnityEngine.Random.Range(i, n);
             T temp = array[r];
             array[r] = array[i];
             array[i] = temp;
@@ -802,7 +801,7 @@ public class StartupSetup : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetKey("escape") && tutorialEnabled)
+        if (Input.GetKeyDown("escape") && tutorialEnabled)
         {
             // get this for continue function toggle
             ObstacleBehaviour scpPlayer = player.GetComponent<ObstacleBehaviour>();
@@ -812,12 +811,12 @@ public class StartupSetup : MonoBehaviour
                 scpPlayer.ContinueTutorial();
             }
         }
-        else if (Input.GetKey("escape") && currentGameState == GameState.Playing && !waitForTransition  && Time.deltaTime != 0)
+        else if (Input.GetKeyDown("escape") && currentGameState == GameState.Playing && !waitForTransition  && Time.deltaTime != 0)
         {
             ObstacleBehaviour scpPlayer = player.GetComponent<ObstacleBehaviour>();
             scpPlayer.WhenDied();
         }
-        else if (Input.GetKey("escape") 
+        else if (Input.GetKeyDown("escape") 
             && currentGameState == GameState.MainMenu
             && !waitForTransition)
         {

@@ -24,7 +24,7 @@ public class WaveBarScript : MonoBehaviour
     void Update()
     {
         // when not in fifth wave
-        if (!StartupSetup.Instance.IsFifthWave() || StartupSetup.Instance.score > 2655)
+        if (!StartupSetup.Instance.IsFifthWave() || StartupSetup.Instance.score >= 2655)
         {
             if (StartupSetup.Instance.tutorialEnabled)
             {
@@ -38,13 +38,13 @@ public class WaveBarScript : MonoBehaviour
                 currentBarAmount = (1f / (StartupSetup.Instance.WaveChangeNumber() - 1)) * ((StartupSetup.Instance.WaveChangeNumber() - StartupSetup.Instance.countToNextWave) / 2f);
             }
             // don't show until the rank 5 is not complete
-            if (StartupSetup.Instance.score > 2655 && StartupSetup.Instance.fifthWaveStage < 1)
+            if (StartupSetup.Instance.score >= 2655 && StartupSetup.Instance.fifthWaveStage < 1)
             {
                 waveIndicatorText.text = "";
             }
-            else if (!(StartupSetup.Instance.score > 2655 && StartupSetup.Instance.fifthWaveStage == 0))
+            else if (!(StartupSetup.Instance.score >= 2655 && StartupSetup.Instance.fifthWaveStage == 0))
             {
-                if (StartupSetup.Instance.score > 2655)
+                if (StartupSetup.Instance.score >= 2655)
                 {
                     waveIndicatorText.text = AutoLanguage("Challenge ", "Zorluk ") + StartupSetup.Instance.fifthWaveStage;
                 }
@@ -93,7 +93,7 @@ public class WaveBarScript : MonoBehaviour
                 currentBarAmount = (1f / (maxWaveBar)) * ((StartupSetup.Instance.score - switchedScore) / 2f);
             }
 
-            if (StartupSetup.Instance.score < 2655 && StartupSetup.Instance.score > 1655)
+            if (StartupSetup.Instance.score < 2655 && StartupSetup.Instance.score >= 1655)
             {
                 waveIndicatorText.text = AutoLanguage("Rank 5/5", "Rütbe 5/5");
             }               

@@ -363,7 +363,7 @@ public class ForwardObstacles : MonoBehaviour
 	{
 		if (ActivatedDeathWalLEffects.Count > 0)
 		{
-			ActivatedDeathWalLEffects.Remove(0);
+			ActivatedDeathWalLEffects.RemoveAt(0);
 		}
 	}
 

@@ -245,10 +245,14 @@ public class JobTests
         }
         Do("wait 0.6", "tap ObstacleBehaviour.ContinueTutorial");
         GameObject failed = NextLine();
+        Transform block = Find("BgBlock1").transform;
+        float blockY = block.position.y, screenY = Setup.screen.position.y;
         PassNext(wrongColour: true);
         // The failure moved the player back in front of the same line.
         Assert.False(Player.isDead);
         Assert.Same(failed, NextLine());
+        // The background scrolls at half the screen's speed, and the failure moved both back 5 units.
+        Assert.Equal(-2.5f, block.position.y - blockY - (Setup.screen.position.y - screenY) / 2, 1);
 
         PlayTutorial(240);
         Assert.False(Setup.tutorialEnabled);
@@ -338,6 +342,11 @@ public class JobTests
         Assert.Equal(50000, PlayerPrefs.GetInt("currency"));
         Assert.False(AdManager.Instance.showAds);
         Assert.Equal("Ads are removed.", Find("AdsInfoText").GetComponent<Text>().text);
+        // The scene loaded again pays a pack once.
+        Restart();
+        Soomla.Store.SoomlaStore.MarketAnswersPaid = true;
+        Do("tap BuyManager.ButtonCoinsPack1");
+        Assert.Equal(100000, Setup.currency);
     }
 
     [Fact]
@@ -397,7 +406,10 @@ public class JobTests
         Assert.Equal("Giriş yapıldı", Find("BtnGPGText").GetComponent<Text>().text);
         Do("step");
         Assert.Equal("Aşama 1/5", Find("WaveText").GetComponent<Text>().text);
-        Do("tap GUIManager.ButtonUpgrade", "key escape");
+        Do("tap GUIManager.ButtonUpgrade");
+        // Escape held over two frames closes one menu.
+        Engine.HoldKey("escape", 2);
+        Do("step 2");
         Assert.False(Gui.isUpgradeMenuOn);
         Assert.True(Gui.isSettingsMenuOn);
         Do("key escape");

@@ -285,8 +285,8 @@ public class RuleTests
         g.activeGlyph = GlyphManager.Glyph.Fortuna;
         Assert.Equal(new[] { 0.5f, 1f, 1.5f, 2f, 2.5f, 2.5f }, Enumerable.Range(0, 6).Select(_ => g.FortunaBonus()));
         g.ResetFortunaBonus();
-        Assert.Equal(0f, g.FortunaBonus());
         Assert.Equal(0.5f, g.FortunaBonus());
+        Assert.Equal(1f, g.FortunaBonus());
 
         g.activeGlyph = GlyphManager.Glyph.BountyHunter;
         int coins = Setup.currency;
@@ -320,13 +320,13 @@ public class RuleTests
         UnityEngine.Random.InitState(5);
         var mirror = new System.Random(5);
         bool[] lucky = Enumerable.Range(0, 200).Select(_ => g.LuckyRoll()).ToArray();
-        Assert.Equal(Enumerable.Range(0, 200).Select(_ => mirror.Next(1, 101) < 25), lucky);
+        Assert.Equal(Enumerable.Range(0, 200).Select(_ => mirror.Next(1, 101) <= 25), lucky);
         Assert.Contains(true, lucky);
 
         g.activeGlyph = GlyphManager.Glyph.Chronos;
         Assert.False(g.LuckyRoll());
         bool[] chronos = Enumerable.Range(0, 200).Select(_ => g.ChronosBonus()).ToArray();
-        Assert.Equal(Enumerable.Range(0, 200).Select(_ => mirror.Next(1, 101) < 10), chronos);
+        Assert.Equal(Enumerable.Range(0, 200).Select(_ => mirror.Next(1, 101) <= 10), chronos);
         Assert.Contains(true, chronos);
     }
 
@@ -381,6 +381,16 @@ public class RuleTests
         Setup.wave = StartupSetup.Wave.Two;
         Setup.countToNextWave = 15;
         Assert.True(request());
+
+        // Requests while no ad is loaded show none and are not counted.
+        GameObject reward = Find("RewardVideoButton");
+        Do("tap AdManager.RequestRewardVideo");
+        typeof(AdManager).GetField("adsShownCount", Any).SetValue(null, 0f);
+        typeof(Appodeal).GetField("loadedTypes", Any).SetValue(null, 0);
+        Assert.False(request() || request() || request());
+        Appodeal.initialize("", Appodeal.INTERSTITIAL | Appodeal.VIDEO);
+        Assert.True(request() && request() && !reward.activeSelf);
+        Assert.True(request() && reward.activeSelf);
 
         ad.showAds = false;
         Assert.False(request() || request() || request());

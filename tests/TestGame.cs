@@ -33,9 +33,6 @@ static class TestGame
     /// </summary>
     public static void Restart(int seed = 1)
     {
-        // The store's events are static: handlers of an earlier scene must not run again.
-        StoreEvents.OnMarketPurchase = null;
-        StoreEvents.OnMarketItemsRefreshFinished = null;
         SoomlaStore.MarketAnswersPaid = false;
         PlayerPrefs.FilePath = PlayerPrefs.FilePath;
         UnityEngine.Random.InitState(seed);

@@ -9,7 +9,7 @@
 //   4. Coroutines: resume those waiting on null (a later frame), WaitForSeconds (scaled Time.time
 //      reached), a finished Coroutine or nested IEnumerator.
 //   5. End of frame: resume those waiting on WaitForEndOfFrame (once per frame).
-//   6. Time.time += deltaTime, held keys are released.
+//   6. Time.time += deltaTime, held keys count down a frame and are released at 0.
 // Script exceptions are printed (message + first stack lines) and the loop goes on; a coroutine
 // that throws ends. A coroutine ends when its object leaves the active hierarchy or is destroyed.
 using System;
@@ -39,9 +39,14 @@ namespace UnityEngine
         /// <summary>The number of frame steps done since the last Reset.</summary>
         public static int Frame { get; private set; }
 
-        /// <summary>Destroys the whole scene and resets time, coroutines, held keys and the quit flag.</summary>
+        /// <summary>
+        /// Destroys the whole scene, calling OnDestroy on the scripts that woke as an unloaded scene
+        /// does, and resets time, coroutines, held keys and the quit flag.
+        /// </summary>
         public static void Reset()
         {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.woken && mb.methods.onDestroy != null) Invoke(mb, mb.methods.onDestroy);
             foreach (GameObject go in objects)
             {
                 go.destroyed = true;
@@ -52,6 +57,7 @@ namespace UnityEngine
             pendingAwake.Clear(); pendingStart.Clear(); running.Clear();
             Physics2D.ResetTriggers();
             Input.heldKeys.Clear();
+            Input.keysDown.Clear();
             Application.isQuitRequested = false;
             Time.timeD = 0; Time.timeScale = 1f;
             Time.deltaTime = (float)FrameSeconds;
@@ -60,8 +66,15 @@ namespace UnityEngine
             dirty = false;
         }
 
-        /// <summary>Input.GetKey(name) reads true during the next Step only.</summary>
-        public static void HoldKey(string name) { Input.heldKeys.Add(name); }
+        /// <summary>
+        /// Holds key name down for the next frames Steps; Input.GetKeyDown(name) reads true during the
+        /// first of them only, unless the key was already held.
+        /// </summary>
+        public static void HoldKey(string name, int frames = 1)
+        {
+            if (!Input.heldKeys.ContainsKey(name)) Input.keysDown.Add(name);
+            Input.heldKeys[name] = frames;
+        }
 
         /// <summary>Steps ceil(seconds * 60) frames.</summary>
         public static void Run(float seconds)
@@ -94,14 +107,16 @@ namespace UnityEngine
 
             Time.timeD += frameDt;
             Frame++;
-            Input.heldKeys.Clear();
+            Input.keysDown.Clear();
+            foreach (string key in new List<string>(Input.heldKeys.Keys))
+                if (--Input.heldKeys[key] <= 0) Input.heldKeys.Remove(key);
         }
 
         // ---------------- scene bookkeeping ----------------
 
         internal sealed class ScriptMethods
         {
-            public MethodInfo awake, start, update, fixedUpdate, enter, stay, exit;
+            public MethodInfo awake, start, update, fixedUpdate, enter, stay, exit, onDestroy;
             public bool hasTrigger;
         }
 
@@ -116,6 +131,7 @@ namespace UnityEngine
             {
                 awake = Find(type, "Awake", false), start = Find(type, "Start", false),
                 update = Find(type, "Update", false), fixedUpdate = Find(type, "FixedUpdate", false),
+                onDestroy = Find(type, "OnDestroy", false),
                 enter = Find(type, "OnTriggerEnter2D", true), stay = Find(type, "OnTriggerStay2D", true),
                 exit = Find(type, "OnTriggerExit2D", true),
             };

@@ -138,8 +138,10 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static readonly HashSet<string> heldKeys = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-        public static bool GetKey(string name) { return heldKeys.Contains(name); }
+        // The held keys with the frames each stays held, and those that went down this frame.
+        internal static readonly Dictionary<string, int> heldKeys = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        internal static readonly HashSet<string> keysDown = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        public static bool GetKeyDown(string name) { return keysDown.Contains(name); }
     }
 
     public static class Social
