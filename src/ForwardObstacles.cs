@@ -19,7 +19,7 @@ public class ForwardObstacles : MonoBehaviour
 	public GameObject[] diamonds = new GameObject[6];
 	int diamondsIndex = 0;
 	public ObstacleBehaviour obsScript;
-	List<int> ActivatedDeathWalLEffects = new List<int>();
+	List<int> activatedDeathWallEffects = new List<int>();
 	int debuffCounter = 0;
 	int debuffModifier = 0;
 
@@ -261,7 +261,7 @@ public class ForwardObstacles : MonoBehaviour
 			lastObstaclePos += StartupSetup.Instance.GetObstacleLineDistance();
 			col.gameObject.transform.position = new Vector3(col.gameObject.transform.position.x, lastObstaclePos, col.gameObject.transform.position.z);
 
-			Transform[] sprites = col.gameObject.GetComponentsInChildren<Transform>();
+			Transform[] childTransforms = col.gameObject.GetComponentsInChildren<Transform>();
 
 			DebuffControl debuffScript = col.gameObject.GetComponent<DebuffControl>();
 			// Recycled lines keep old debuffs until cleared, so this must run before the roll.
@@ -273,15 +273,15 @@ public class ForwardObstacles : MonoBehaviour
 			int[] arr = new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
 			StartupSetup.Instance.Shuffle(arr);
 			//For E.D.W.
-			int a = UnityEngine.Random.Range(0, arr.Length);
+			int easyDeathWallTable = UnityEngine.Random.Range(0, arr.Length);
 
 			for (int i = 0; i < StartupSetup.Instance.obstacleXLocsG.Length; i++)
 			{
 				// Index 0 is skipped because GetComponentsInChildren includes the line's own
 				// transform first.
-				sprites[i + 1].position = new Vector3(StartupSetup.Instance.obstacleXLocsG[i], lastObstaclePos, 0);
-				SpriteRenderer rend = sprites[i + 1].GetComponent<SpriteRenderer>();
-				BoxCollider2D tempCol = sprites[i + 1].GetComponent<BoxCollider2D>();
+				childTransforms[i + 1].position = new Vector3(StartupSetup.Instance.obstacleXLocsG[i], lastObstaclePos, 0);
+				SpriteRenderer rend = childTransforms[i + 1].GetComponent<SpriteRenderer>();
+				BoxCollider2D tempCol = childTransforms[i + 1].GetComponent<BoxCollider2D>();
 				tempCol.enabled = true;
 				rend.enabled = true;
 
@@ -296,7 +296,7 @@ public class ForwardObstacles : MonoBehaviour
 					{
 						// All sprites use the first colour of one table, so an easy death wall
 						// line shows a single colour.
-						colorTable = StartupSetup.Instance.GetAColorTable(a);
+						colorTable = StartupSetup.Instance.GetAColorTable(easyDeathWallTable);
 						rend.color = colorTable[0]; //take the first color of this collection as it should be there.
 					}
 					else if (StartupSetup.Instance.IsPlaying() && !debuffScript.IsEDeathWallActivated() && !debuffScript.IsSeekNDestroyActivated())
@@ -320,7 +320,7 @@ public class ForwardObstacles : MonoBehaviour
 				obsScript.curDeathWallCount += 1;
 				debuffScript.ActivateDeathWall();
 				ActivateDiamonds(col.gameObject);
-				ActivatedDeathWalLEffects.Add(diamondsIndex);
+				activatedDeathWallEffects.Add(diamondsIndex);
 				diamondsIndex += 1;
 				// Six diamonds are reused in a ring.
 				if (diamondsIndex == 6)
@@ -338,7 +338,7 @@ public class ForwardObstacles : MonoBehaviour
 						obsScript.curDeathWallCount += 1;
 						debuffScript.ActivateDeathWall();
 						ActivateDiamonds(col.gameObject);
-						ActivatedDeathWalLEffects.Add(diamondsIndex);
+						activatedDeathWallEffects.Add(diamondsIndex);
 						diamondsIndex += 1;
 						if (diamondsIndex == 6)
 						{
@@ -361,9 +361,9 @@ public class ForwardObstacles : MonoBehaviour
 	// === Functions ===
 	public void DisableDeathWallEffect()
 	{
-		if (ActivatedDeathWalLEffects.Count > 0)
+		if (activatedDeathWallEffects.Count > 0)
 		{
-			ActivatedDeathWalLEffects.RemoveAt(0);
+			activatedDeathWallEffects.RemoveAt(0);
 		}
 	}
 
@@ -373,7 +373,7 @@ public class ForwardObstacles : MonoBehaviour
 		{
 			diamonds[i].SetActive(false);
 		}
-		ActivatedDeathWalLEffects.Clear();
+		activatedDeathWallEffects.Clear();
 	}
 
 	List<Color> PrepareTempColorList()
