@@ -335,17 +335,7 @@ public class SpiritManager : MonoBehaviour {
 	Color Color255(float r, float g, float b, float a = 255)
 	{
 		// Scales 0–255 channels to Unity's 0–1 range, e.g. 182 becomes about 0.714.
-		float d = r/255;
-		float e = g / 255;
-		float q = b / 255;
-		float m = a / 255;
-		
-		r /= 255;
-		g /= 255;
-		a /= 255;
-		Color c = new Color(d, e, q, m);
-
-		return c;
+		return new Color(r / 255, g / 255, b / 255, a / 255);
 	}
 
 	public void UnlockMrRobotAchievement()
