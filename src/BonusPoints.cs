@@ -18,7 +18,7 @@ public class BonusPoints : MonoBehaviour {
 		if(StartupSetup.Instance.curWaveSpeed!=0)
 		myTransform.Translate(Vector3.down * Time.deltaTime*2);
 
-		myTransform.Rotate(Vector3.up * Time.deltaTime * (float)rnd);
+		myTransform.Rotate(Vector3.up * Time.deltaTime * rnd);
 
 	}
 

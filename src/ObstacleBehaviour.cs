@@ -52,9 +52,9 @@ public class ObstacleBehaviour : MonoBehaviour
 
 	int showingScore;
 
-	float curTime;
-	float curTime2;
-	float curTime3;
+	float lastScoreStepTime;
+	float lastSlowTimeDropTime;
+	float lastCurrencyStepTime;
 	public ParticleSystem deathEffect;
 	public ParticleSystem comboEffect;
 	public SpriteRenderer slowTimeEffect;
@@ -665,7 +665,7 @@ public class ObstacleBehaviour : MonoBehaviour
 			DebuffControl dCon = ry.collider.gameObject.GetComponent<DebuffControl> ();
 			if (dCon.IsDareDevilActivated ()) {
 				dCon.CountdownDD ();
-				dCon.UpdateRoadIndex ((int)curRoadIndex);
+				dCon.UpdateRoadIndex (curRoadIndex);
 			}
 			if (dCon.IsSeekNDestroyActivated ()) {
 				SpriteRenderer[] childrenSpr = ry.collider.gameObject.GetComponentsInChildren<SpriteRenderer> ();
@@ -1047,7 +1047,7 @@ public class ObstacleBehaviour : MonoBehaviour
 					}
 					if (!StartupSetup.Instance.IsInMenu ()) {
 						// The build-up pitch rises with the combo. A combo of 10 plays at pitch 2.
-						SoundManager.Instance.PlayComboBuildUp (1f + (float)comboCount / 10f);
+						SoundManager.Instance.PlayComboBuildUp (1f + comboCount / 10f);
 						firstObstaclePassed = true;
 						obstaclePassedPerGame++;
 					}
@@ -2067,10 +2067,10 @@ public class ObstacleBehaviour : MonoBehaviour
 
 			for (int i = 0; i < StartupSetup.Instance.obstacleXLocsG.Length; i++) {
 				// The +1 offset skips the parent transform at index 0.
-				SpriteRenderer obsSpripte = childrenTransforms [i + 1].GetComponent<SpriteRenderer> ();
+				SpriteRenderer obsSprite = childrenTransforms [i + 1].GetComponent<SpriteRenderer> ();
 
-				obsSpripte.color = Color.Lerp (obsSpripte.color, new Color
-					(toBeLerped.r, toBeLerped.g, toBeLerped.b, obsSpripte.color.a), Time.deltaTime * 5f);
+				obsSprite.color = Color.Lerp (obsSprite.color, new Color
+					(toBeLerped.r, toBeLerped.g, toBeLerped.b, obsSprite.color.a), Time.deltaTime * 5f);
 
 				playerSpriteRenderer.color = Color.Lerp (playerSpriteRenderer.color,
 					new Color (toBeLerped.r, toBeLerped.g, toBeLerped.b, 1f), Time.deltaTime * 5f);
@@ -2093,9 +2093,9 @@ public class ObstacleBehaviour : MonoBehaviour
 	/// </summary>
 	float LineerTimeDrop (float value, float duration)
 	{
-		if (Time.time > curTime2 + Time.fixedDeltaTime) {
+		if (Time.time > lastSlowTimeDropTime + Time.fixedDeltaTime) {
 			value -= Time.fixedDeltaTime / (duration / 2);
-			curTime2 = Time.time;
+			lastSlowTimeDropTime = Time.time;
 		}
 		// Reaching zero ends slow motion. DeactivateSlowTime refills the value to 1, ready for the
 		// next pickup.
@@ -2121,11 +2121,11 @@ public class ObstacleBehaviour : MonoBehaviour
 	/// </summary>
 	int IntLerp (int from, int to, float time)
 	{
-		if (Time.time > curTime + time) {
+		if (Time.time > lastScoreStepTime + time) {
 			if (from < to) {
 				from++;
 			}
-			curTime = Time.time;
+			lastScoreStepTime = Time.time;
 		}
 		return from;
 	}
@@ -2136,7 +2136,7 @@ public class ObstacleBehaviour : MonoBehaviour
 	/// </summary>
 	int IntLerp2 (int from, int to, float time)
 	{
-		if (Time.time > curTime3 + time) {
+		if (Time.time > lastCurrencyStepTime + time) {
 			if (from < to) {
 				if (to - from >= 100000) {
 					from += 10000;
@@ -2168,7 +2168,7 @@ public class ObstacleBehaviour : MonoBehaviour
 					from--;
 				}
 			}
-			curTime3 = Time.time;
+			lastCurrencyStepTime = Time.time;
 		}
 		return from;
 	}

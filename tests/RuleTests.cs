@@ -227,7 +227,7 @@ public class RuleTests
         // The shown amount moves by one gap-sized step per tick.
         Func<int, int, int> tick = (from, to) =>
         {
-            Set(Player, "curTime3", -1f);
+            Set(Player, "lastCurrencyStepTime", -1f);
             return (int)Call(Player, "IntLerp2", from, to, 0.01f);
         };
         Assert.Equal(600, tick(0, 2000));
