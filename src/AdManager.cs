@@ -174,16 +174,16 @@ public class AdManager : MonoBehaviour, IInterstitialAdListener, IRewardedVideoA
 
 
     /// <summary>
-    /// number is passed straight to Appodeal.show as an ad type flag.
+    /// adType is passed straight to Appodeal.show as an ad type flag.
     /// </summary>
-    public IEnumerator AdDelay(int number, float delay)
+    public IEnumerator AdDelay(int adType, float delay)
     {
         
 
 
         yield return new WaitForSeconds(delay);
 
-        Appodeal.show(number);
+        Appodeal.show(adType);
     }
 
     public void RequestInterstitial()
@@ -192,7 +192,7 @@ public class AdManager : MonoBehaviour, IInterstitialAdListener, IRewardedVideoA
         {
 
 
-            StartCoroutine(AdDelay(1, 0f));
+            StartCoroutine(AdDelay(Appodeal.INTERSTITIAL, 0f));
 
 
         }
@@ -203,7 +203,7 @@ public class AdManager : MonoBehaviour, IInterstitialAdListener, IRewardedVideoA
         if (Appodeal.isLoaded(Appodeal.VIDEO))
         {
 
-            StartCoroutine(AdDelay(2, 0));
+            StartCoroutine(AdDelay(Appodeal.VIDEO, 0));
 
         }
     }
