@@ -235,7 +235,6 @@ public class StartupSetup : MonoBehaviour
         }
 		lastObstacleLine = 0f;
         // set color and locations 
-        int test = 0;
 		foreach (GameObject child in obstacleLines)
 		{
 			child.transform.position = new Vector3(0f, (startingPointOfObstacleLines + lastObstacleLine), 0f);
@@ -270,7 +269,6 @@ public class StartupSetup : MonoBehaviour
                 // make sure box collider is enabled 
                 BoxCollider2D box = childTransform[i + 1].GetComponent<BoxCollider2D>();
                 box.enabled = true;
-                test++;
                 
 
             }
@@ -279,7 +277,6 @@ public class StartupSetup : MonoBehaviour
 			lastObstacleLine += GetObstacleLineDistance();
 		}
 
-        test = 0;
         scpForwardObstacles.ResetLastObstaclePos();
         // disable all debuffs
         for (int j = 0; j < obstacleLines.Length; j++)
@@ -393,7 +390,7 @@ public class StartupSetup : MonoBehaviour
     {
         // Does nothing for wave One, which the reset path passes in. Every later wave zooms out by
         // 1 and slides the screen right by screenSlideValue, until wave Five turns zooming off.
-        if ((int)wave >= (int)Wave.Two)
+        if (wave >= Wave.Two)
         {
             if (!disableZoomOut)
             {
