@@ -239,9 +239,9 @@ public class DebuffControl : MonoBehaviour {
             if (child.name == "whitetile")
             {
 
-                Animation spr = child.GetComponent<Animation>();
-                spr["deathwall_fadeout"].speed = StartupSetup.Instance.curWaveSpeed; 
-                spr.CrossFade("deathwall_fadeout");
+                Animation anim = child.GetComponent<Animation>();
+                anim["deathwall_fadeout"].speed = StartupSetup.Instance.curWaveSpeed; 
+                anim.CrossFade("deathwall_fadeout");
 
             }
 

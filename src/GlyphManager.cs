@@ -424,14 +424,14 @@ public class GlyphManager : MonoBehaviour
 
 	public int ComboFiendBonus()
 	{
-		int isFiendBonus = 1;
+		int fiendBonus = 1;
 
 		// Wave above 6 is the condition checked here; the menu text calls this "Rank 3".
 		if (IsGlyphActive(Glyph.ComboFiend) && (int)StartupSetup.Instance.wave > 6)
 		{
-			isFiendBonus = 2;
+			fiendBonus = 2;
 		}
-		return isFiendBonus;
+		return fiendBonus;
 	}
 
 	public void BountyHunterBonus()
@@ -457,7 +457,7 @@ public class GlyphManager : MonoBehaviour
 		if (IsGlyphActive(Glyph.Chronos))
 		{
 			// Same exclusive range as LuckyRoll: a chance of 10 passes on 1–10.
-			if (UnityEngine.Random.Range(1, 101) <= chronosChance)
+			if (Random.Range(1, 101) <= chronosChance)
 			{
 				toSettle = true;
 			}
@@ -471,18 +471,18 @@ public class GlyphManager : MonoBehaviour
 	/// </summary>
 	public float FortunaBonus()
 	{
-		float isFortuna = 0f;
+		float bonus = 0f;
 
 		if (IsGlyphActive(Glyph.Fortuna))
 		{
-			isFortuna = fortunaBonus;
+			bonus = fortunaBonus;
 
 			if (fortunaBonus < maxAttainableFortuneBonus)
 			{
 				fortunaBonus += baseFortunaBonus;
 			}
 		}
-		return isFortuna;
+		return bonus;
 	}
 
 	public void ResetFortunaBonus()

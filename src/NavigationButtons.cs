@@ -49,8 +49,8 @@ public class NavigationButtons : MonoBehaviour
         playerTransform.position = new Vector3(0, playerTransform.position.y, 0);
         destPos = new Vector3(0, playerTransform.position.y, 0);
 
-        Vector3 endOfTheScreenPint = Camera.main.ScreenToWorldPoint(new Vector3(screenWidth, 0, 0));
-        endOfTheScreenWorldPoint = endOfTheScreenPint.x;
+        Vector3 endOfTheScreenPoint = Camera.main.ScreenToWorldPoint(new Vector3(screenWidth, 0, 0));
+        endOfTheScreenWorldPoint = endOfTheScreenPoint.x;
 
         rightDeadZone = endOfTheScreenWorldPoint * 0.8f;
     }
