@@ -112,10 +112,10 @@ public class AdManager : MonoBehaviour, IInterstitialAdListener, IRewardedVideoA
 
     public void RequestAd()
     {
-        // Ads are allowed during wave One once countToNextWave is 7 or less, in any wave numbered
-        // above 5, or after two requests in a row were skipped. A third consecutive call therefore
+        // Ads are allowed during wave One once countToNextWave is 7 or less, in any wave after
+        // One, or after two requests in a row were skipped. A third consecutive call therefore
         // always shows one.
-        bool allowed = (StartupSetup.Instance.wave == StartupSetup.Wave.One && StartupSetup.Instance.countToNextWave <= 7) || (int)StartupSetup.Instance.wave > 5 || adsNotShownCount == 2;
+        bool allowed = (StartupSetup.Instance.wave == StartupSetup.Wave.One && StartupSetup.Instance.countToNextWave <= 7) || StartupSetup.Instance.wave > StartupSetup.Wave.One || adsNotShownCount == 2;
 
         if (allowed && showAds)
         {

@@ -426,8 +426,8 @@ public class GlyphManager : MonoBehaviour
 	{
 		int fiendBonus = 1;
 
-		// Wave above 6 is the condition checked here; the menu text calls this "Rank 3".
-		if (IsGlyphActive(Glyph.ComboFiend) && (int)StartupSetup.Instance.wave > 6)
+		// Wave Three and later is the condition checked here; the menu text calls this "Rank 3".
+		if (IsGlyphActive(Glyph.ComboFiend) && StartupSetup.Instance.wave > StartupSetup.Wave.Two)
 		{
 			fiendBonus = 2;
 		}
